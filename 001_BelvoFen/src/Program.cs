@@ -111,7 +111,7 @@ namespace BelvoFen
                 AssemblyFileName = DequotStr(AssemblyFileName);
                 // A trailing separator is always added, since the build path joins InputResxDir by
                 // plain concatenation.
-                WorkingDir = DequotStr(WorkingDir) + "\\";
+                WorkingDir = DequotStr(WorkingDir) + Path.DirectorySeparatorChar;
                 PublicKeyFile = DequotStr(PublicKeyFile);
             }
         }

@@ -764,7 +764,8 @@ namespace NetFormEditor
 		{
 			frmEditor.SetSize(formSize);
 			frmViewer.SetSize(formSize);
-			mmoMappingLog.Text = logText + Environment.NewLine + res.GetString("LastLogMessage");
+			// Appended, so an error that ShowErrorLog wrote during a failed load stays in the log.
+			mmoMappingLog.Text += logText + Environment.NewLine + res.GetString("LastLogMessage");
 			SetTranslationTabName(fileName);
 			btnShowTranslationWindow.Checked = true;
 			lblEntriesAvailable.Visible = IsEntriesAvailable();
@@ -921,16 +922,19 @@ namespace NetFormEditor
 
 		private void SaveResource(string fileName)
 		{
-			// The writer produces an empty resx with only its header, overwriting the file; the
-			// data nodes are then appended to its root.
+			// The writer produces a resx with only its header and one entry, overwriting the file;
+			// the entry, which Mono's writer needs to start the file, is removed and the data nodes
+			// are then appended to its root.
 			using (System.Resources.ResXResourceWriter rw = new System.Resources.ResXResourceWriter(fileName))
 			{
+				rw.AddResource(string.Empty, string.Empty);
 				rw.Generate();
 			}
 
 			XmlDocument xmlDocument = new XmlDocument();
 			xmlDocument.Load(fileName);
 			XmlNode lstEntitiesNode = xmlDocument.GetElementsByTagName("root")[0];
+			lstEntitiesNode.RemoveChild(xmlDocument.GetElementsByTagName("data")[0]);
 
 			if (frmProperties.resourceReader20 != null)
 			{

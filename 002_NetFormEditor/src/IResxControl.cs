@@ -1,0 +1,10 @@
+namespace NetFormEditor
+{
+	/// <summary>
+	/// A control built from a .resx entry.
+	/// </summary>
+	public interface IResxControl
+	{
+		BaseControl BaseControl { get; }
+	}
+}
