@@ -41,6 +41,16 @@ namespace BelvoFen
                 compiler.UICulture = culture;
                 compiler.OutputPath = tempDir + Path.DirectorySeparatorChar;
                 compiler.PageMarkup = new ITaskItem[] { new TaskItem(Path.GetFullPath(xamlFileName)) };
+                // The assemblies that define the markup's types, as a WPF project references them.
+                compiler.References = new ITaskItem[]
+                {
+                    new TaskItem(typeof(object).Assembly.Location),
+                    new TaskItem(typeof(Uri).Assembly.Location),
+                    new TaskItem(typeof(System.Windows.DependencyObject).Assembly.Location),
+                    new TaskItem(typeof(System.Windows.UIElement).Assembly.Location),
+                    new TaskItem(typeof(System.Windows.Window).Assembly.Location),
+                    new TaskItem(typeof(System.Xaml.XamlReader).Assembly.Location)
+                };
                 if (!compiler.Execute())
                     throw new Exception("Markup compilation of \"" + xamlFileName + "\" failed");
                 string[] bamlFiles = Directory.GetFiles(tempDir, "*.baml", SearchOption.AllDirectories);
