@@ -1,6 +1,7 @@
 using System;
 using System.Collections;
 using System.IO;
+using System.Linq;
 using System.Reflection;
 using System.Resources;
 using System.Security.Cryptography;
@@ -99,6 +100,23 @@ namespace Tests
 
             Assert.Contains("Build satellite assembly done", Build("Signed.resources.dll", "v:1.0.0.0", "key:" + key));
             Assert.NotEmpty(AssemblyName.GetAssemblyName(Path.Combine(dir, "out", "Signed.resources.dll")).GetPublicKey());
+        }
+
+        [Fact]
+        public void MarkupResxFilesShareOneResourceAndOtherResxStayApart()
+        {
+            // Entries that are no markup are dropped from a .g.resx; "Dialog.resx" is no .g.resx.
+            foreach (string name in new[] { "One.g.resx", "Two.g.resx", "Dialog.resx" })
+                using (ResXResourceWriter writer = new ResXResourceWriter(Path.Combine(dir, "in", name)))
+                    writer.AddResource("Title", "Titel");
+            string dll = Path.Combine(dir, "out", "Markup.resources.dll");
+            string output = Run("asm:" + dll, "dir:" + Path.Combine(dir, "in"), "cul:de", "list:One.g.resx/Two.g.resx/Dialog.resx", "v:1.0.0.0");
+            Assert.DoesNotContain("Error!", output);
+            Assert.Contains("Build satellite assembly done", output);
+
+            Run("e", "asm:" + dll, "dir:" + Path.Combine(dir, "ext"));
+            using (ResXResourceReader reader = new ResXResourceReader(Path.Combine(dir, "ext", "dialog.resx")))
+                Assert.Equal("Titel", reader.Cast<DictionaryEntry>().Single(e => (string) e.Key == "Title").Value);
         }
 
         [Fact]

@@ -390,6 +390,23 @@ namespace Tests
                 Assert.Equal("Sichern", button.Text);
 
                 Edit(Field<PropertyWindow>(mainForm, "frmProperties"), button, "Text", "Knopf");
+                Edit(Field<PropertyWindow>(mainForm, "frmProperties"), Find(Field<ResxContainer>(mainForm, "frmEditor"), "label1"), "Text", "Vorname:");
+
+                // A reload after the options dialog shows the translation again, not the source.
+                System.Windows.Forms.Timer answers = Answer(dialog =>
+                {
+                    if (dialog != mainForm)
+                        (dialog.AcceptButton ?? dialog.Controls.OfType<Button>().Single(b => b.Text.Replace("&", "") == "Yes")).PerformClick();
+                });
+                try
+                {
+                    Field<ToolStripMenuItem>(mainForm, "optionsToolStripMenuItem").PerformClick();
+                }
+                finally
+                {
+                    answers.Dispose();
+                }
+                Assert.Equal("Vorname:", Find(Field<ResxContainer>(mainForm, "frmEditor"), "label1").Text);
             });
 
             ResourceReader20 translated = new ResourceReader20();

@@ -111,6 +111,8 @@ namespace BelvoFen {
                             error = error + "Error! Skip file: \"" + Path.Combine(outputDir, Path.ChangeExtension(resourceName, ".resx")) + "\". " + (FDetailErrorMode ? ex.ToString() : "") + Endl.endl;
                         }
                     }
+                    // Closes the readers over the stream with it.
+                    stream.Close();
                 }
                 error = error + "Extract resource from assembly done" + Endl.endl;
                 return true;
@@ -158,12 +160,18 @@ namespace BelvoFen {
                 ModuleBuilder moduleBuilder = assemblyBuilder.DefineDynamicModule(SatteliteDllName.ToLower(), Path.GetFileName(FullOutFileName));
                 try {
                     string oldpath = Directory.GetCurrentDirectory();
+                    // Relative file names are taken from the starting folder, whatever folder the
+                    // loop has switched to.
+                    InputResxDir = Path.Combine(oldpath, InputResxDir);
+                    // Every .g.resx and .xaml in the list goes into the one ".g" resource.
+                    System.Resources.IResourceWriter gResourceWriter = null;
                     foreach (string SourceResxFileName in InputFileNames) {
                         if (SourceResxFileName == "") continue;
                         try {
                             // Relative references inside the source are resolved from the file's
-                            // own folder, so the current directory is switched per file and
-                            // restored after the loop.
+                            // own folder, so the current directory is switched per file, from the
+                            // starting folder, and restored after the loop.
+                            Directory.SetCurrentDirectory(oldpath);
                             if (!String.IsNullOrEmpty(Path.GetDirectoryName(SourceResxFileName)))
                                 Directory.SetCurrentDirectory(Path.GetDirectoryName(Path.GetFullPath(SourceResxFileName)));
                             if (String.Compare(Path.GetExtension(SourceResxFileName), ".resx", true) == 0) {
@@ -173,8 +181,8 @@ namespace BelvoFen {
                                 // A ".g.resx" holds the compiled UI markup; each markup entry is
                                 // rebuilt from "<name>.<culture>.xml_baml" in InputResxDir, and
                                 // other entries in that file are dropped.
-                                if (Regex.Match(SourceResxFileName, ".g.resx$", RegexOptions.IgnoreCase).Success == true) {
-                                    System.Resources.IResourceWriter bamlResxWriter = moduleBuilder.DefineResource((Path.GetFileNameWithoutExtension(Path.GetFileNameWithoutExtension(FullOutFileName)) + ".g." + Culture + ".resources").ToLower(), "", Private ? ResourceAttributes.Private : ResourceAttributes.Public);
+                                if (Regex.Match(SourceResxFileName, @"\.g\.resx$", RegexOptions.IgnoreCase).Success == true) {
+                                    System.Resources.IResourceWriter bamlResxWriter = gResourceWriter ?? (gResourceWriter = moduleBuilder.DefineResource((Path.GetFileNameWithoutExtension(Path.GetFileNameWithoutExtension(FullOutFileName)) + ".g." + Culture + ".resources").ToLower(), "", Private ? ResourceAttributes.Private : ResourceAttributes.Public));
                                     for (bool moveNext = resxEnum.MoveNext(); moveNext; moveNext = resxEnum.MoveNext()) {
                                         if (Regex.Match(resxEnum.Key.ToString(), ".baml$", RegexOptions.IgnoreCase).Success) {
                                             BamlManager bamlManager = new BamlManager(resxEnum.Value as System.IO.Stream, resxEnum.Key.ToString(), "");
@@ -205,13 +213,13 @@ namespace BelvoFen {
                             if (String.Compare(Path.GetExtension(SourceResxFileName), ".xaml", true) == 0) {
                                 MemoryStream MemoryStreamSources = new MemoryStream();
                                 XAMLCompiler xamlCompiler = new XAMLCompiler();
-                                xamlCompiler.Save(SourceResxFileName, MemoryStreamSources, (Path.GetFileNameWithoutExtension(Path.GetFileNameWithoutExtension(FullOutFileName))), Culture);
+                                xamlCompiler.Save(Path.Combine(oldpath, SourceResxFileName), MemoryStreamSources, (Path.GetFileNameWithoutExtension(Path.GetFileNameWithoutExtension(FullOutFileName))), Culture);
                                 MemoryStreamSources.Seek(0, SeekOrigin.Begin);
                                 error += xamlCompiler.GetInfo();
                                 string resourceName = (Path.GetFileNameWithoutExtension(Path.GetFileNameWithoutExtension(FullOutFileName)) +
                                     ".g." + Culture + ".resources").ToLower();
 
-                                System.Resources.IResourceWriter bamlResxWriter = moduleBuilder.DefineResource(resourceName, "", Private ? ResourceAttributes.Private : ResourceAttributes.Public);
+                                System.Resources.IResourceWriter bamlResxWriter = gResourceWriter ?? (gResourceWriter = moduleBuilder.DefineResource(resourceName, "", Private ? ResourceAttributes.Private : ResourceAttributes.Public));
 
                                 bamlResxWriter.AddResource(Path.GetFileNameWithoutExtension(Path.GetFileNameWithoutExtension(SourceResxFileName)) + ".baml", MemoryStreamSources);
                             }

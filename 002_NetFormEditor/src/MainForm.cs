@@ -894,8 +894,14 @@ namespace NetFormEditor
 
 		private void frmEditor_FormClosing(object sender, EventArgs args)
 		{
-			// Both containers use this handler, so closing either clears frmEditor and closes the
-			// property window.
+			// Both containers use this handler: closing the viewer clears frmViewer, closing the
+			// editor clears frmEditor and closes the property window.
+			if (sender == frmViewer)
+			{
+				frmViewer = null;
+				return;
+			}
+
 			frmEditor = null;
 			if (frmProperties == null)
 				return;
@@ -909,14 +915,16 @@ namespace NetFormEditor
 			if (frmEditor == null)
 				return;
 
-			SaveFileDialog saveFileDialog = new SaveFileDialog();
-			saveFileDialog.Filter = res.GetString("ResxFiles");
-			// FilterIndex is 1-based; 2 selects the second filter pair in the ResxFiles string.
-			saveFileDialog.FilterIndex = 2;
-			saveFileDialog.RestoreDirectory = true;
+			using (SaveFileDialog saveFileDialog = new SaveFileDialog())
+			{
+				saveFileDialog.Filter = res.GetString("ResxFiles");
+				// FilterIndex is 1-based; 2 selects the second filter pair in the ResxFiles string.
+				saveFileDialog.FilterIndex = 2;
+				saveFileDialog.RestoreDirectory = true;
 
-			if (saveFileDialog.ShowDialog() == DialogResult.OK)
-				SaveResource(saveFileDialog.FileName);
+				if (saveFileDialog.ShowDialog() == DialogResult.OK)
+					SaveResource(saveFileDialog.FileName);
+			}
 		}
 
 
@@ -1003,8 +1011,9 @@ namespace NetFormEditor
 					string question = res.GetString("msgReloadQuestion");
 					string caption = res.GetString("Resourcereload");
 
+					// Embedded, the translation comes from its own file, as at the start.
 					if (MessageBox.Show(this, question, caption, MessageBoxButtons.YesNo) == DialogResult.Yes)
-						MainForm_LoadResxForm(loadedResourceFileName, loadedResourceFileName);
+						MainForm_LoadResxForm(loadedResourceFileName, standAlone ? loadedResourceFileName : translatedResourceFileName);
 				}
 		}
 
@@ -1199,15 +1208,14 @@ namespace NetFormEditor
 			try
 			{
 //Resharper disable PossibleNullReferenceException
-				Bitmap bitmap = frmEditor.CaptureScreen();
-
+				using (Bitmap bitmap = frmEditor.CaptureScreen())
 //Resharper restore PossibleNullReferenceException
-
-				bitmap.Save(fileName, System.Drawing.Imaging.ImageFormat.Png);
+					bitmap.Save(fileName, System.Drawing.Imaging.ImageFormat.Png);
 			}
 			catch (Exception ex)
 			{
 				Trace.WriteLine(ex.Message);
+				MessageBox.Show(this, ex.Message);
 			}
 		}
 
