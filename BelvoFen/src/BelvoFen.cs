@@ -52,8 +52,7 @@ namespace BelvoFen {
                     BinaryReader binReader = new BinaryReader(stream);
                     // The first four bytes are compared with the binary resources header magic;
                     // any other embedded file is not a .resources stream and produces no .resx.
-                    long check = (long)binReader.ReadUInt32();
-                    if (check == (long)3203386062)
+                    if (binReader.ReadInt32() == ResourceManager.MagicNumber)
                     {
                         // Rewind so ResourceReader sees the header it checks itself.
                         stream.Seek(0, SeekOrigin.Begin);
@@ -64,7 +63,7 @@ namespace BelvoFen {
                             // The .resx takes the manifest name with its extension swapped, so
                             // "App.g.resources" becomes "App.g.resx" in the output folder.
                             System.Resources.IResourceWriter writer = new ResXResourceWriter(Path.Combine(outputDir, Path.ChangeExtension(resourceName, ".resx")));
-                            for (bool moveNext = enumerator.MoveNext(); moveNext; moveNext = enumerator.MoveNext())
+                            while (enumerator.MoveNext())
                             {
                                 try
                                 {
@@ -77,7 +76,7 @@ namespace BelvoFen {
                                         // The buffer is sized from Length, so this relies on a
                                         // seekable stream; the single Read call assumes it fills
                                         // the whole buffer.
-                                        System.Byte[] buffer = new Byte[(enumerator.Value as System.IO.Stream).Length];
+                                        byte[] buffer = new byte[(enumerator.Value as System.IO.Stream).Length];
                                         (enumerator.Value as System.IO.Stream).Read(buffer, 0, buffer.Length);
                                         writer.AddResource(enumerator.Key.ToString(), new MemoryStream(buffer));
                                         // The same stream object is handed on after being read to
@@ -143,12 +142,12 @@ namespace BelvoFen {
                 // A missing key file is only reported, and the assembly is then built without a
                 // strong name.
                 if (PublicKey != null && PublicKey != "") {
-                    FileInfo Encryption = new System.IO.FileInfo(PublicKey);
-                    if (Encryption.Exists) {
-                        System.IO.FileStream EncryptionKeyFile = System.IO.File.Open(PublicKey, System.IO.FileMode.Open);
+                    FileInfo KeyFile = new System.IO.FileInfo(PublicKey);
+                    if (KeyFile.Exists) {
+                        System.IO.FileStream KeyFileStream = System.IO.File.Open(PublicKey, System.IO.FileMode.Open);
                         assemblyName.Flags = AssemblyNameFlags.PublicKey;
-                        assemblyName.KeyPair = new StrongNameKeyPair(EncryptionKeyFile);
-                        EncryptionKeyFile.Close();
+                        assemblyName.KeyPair = new StrongNameKeyPair(KeyFileStream);
+                        KeyFileStream.Close();
                     }
                     else
                         error += "Key file \"" + PublicKey + "\" not found" + Endl.endl;
@@ -156,8 +155,8 @@ namespace BelvoFen {
                 AssemblyBuilder assemblyBuilder = AppDomain.CurrentDomain.DefineDynamicAssembly(assemblyName, AssemblyBuilderAccess.ReflectionOnly, Path.GetDirectoryName(FullOutFileName));
                 // The name is stripped of two extensions, e.g. "App.resources.dll" with culture
                 // "de" gives "App.de.resources.dll".
-                string SatteliteDllName = Path.GetFileNameWithoutExtension(Path.GetFileNameWithoutExtension(FullOutFileName)) + "." + Culture + ".resources.dll";
-                ModuleBuilder moduleBuilder = assemblyBuilder.DefineDynamicModule(SatteliteDllName.ToLower(), Path.GetFileName(FullOutFileName));
+                string SatelliteDllName = Path.GetFileNameWithoutExtension(Path.GetFileNameWithoutExtension(FullOutFileName)) + "." + Culture + ".resources.dll";
+                ModuleBuilder moduleBuilder = assemblyBuilder.DefineDynamicModule(SatelliteDllName.ToLower(), Path.GetFileName(FullOutFileName));
                 try {
                     string oldpath = Directory.GetCurrentDirectory();
                     // Relative file names are taken from the starting folder, whatever folder the
@@ -181,9 +180,9 @@ namespace BelvoFen {
                                 // A ".g.resx" holds the compiled UI markup; each markup entry is
                                 // rebuilt from "<name>.<culture>.xml_baml" in InputResxDir, and
                                 // other entries in that file are dropped.
-                                if (Regex.Match(SourceResxFileName, @"\.g\.resx$", RegexOptions.IgnoreCase).Success == true) {
+                                if (Regex.Match(SourceResxFileName, @"\.g\.resx$", RegexOptions.IgnoreCase).Success) {
                                     System.Resources.IResourceWriter bamlResxWriter = gResourceWriter ?? (gResourceWriter = moduleBuilder.DefineResource((Path.GetFileNameWithoutExtension(Path.GetFileNameWithoutExtension(FullOutFileName)) + ".g." + Culture + ".resources").ToLower(), "", Private ? ResourceAttributes.Private : ResourceAttributes.Public));
-                                    for (bool moveNext = resxEnum.MoveNext(); moveNext; moveNext = resxEnum.MoveNext()) {
+                                    while (resxEnum.MoveNext()) {
                                         if (Regex.Match(resxEnum.Key.ToString(), ".baml$", RegexOptions.IgnoreCase).Success) {
                                             BamlManager bamlManager = new BamlManager(resxEnum.Value as System.IO.Stream, resxEnum.Key.ToString(), "");
                                             // Plain concatenation, so InputResxDir must already
@@ -196,11 +195,11 @@ namespace BelvoFen {
                                 }
                                 else {
                                     string sResourcesFile = Path.GetFileNameWithoutExtension(SourceResxFileName) + ".resources";
-                                    System.Resources.IResourceWriter bamlResxWriter = moduleBuilder.DefineResource(sResourcesFile.ToLower(), "", Private ? ResourceAttributes.Private : ResourceAttributes.Public);
-                                    for (bool moveNext = resxEnum.MoveNext(); moveNext; moveNext = resxEnum.MoveNext()) {
+                                    System.Resources.IResourceWriter resourceWriter = moduleBuilder.DefineResource(sResourcesFile.ToLower(), "", Private ? ResourceAttributes.Private : ResourceAttributes.Public);
+                                    while (resxEnum.MoveNext()) {
                                         try {
 
-                                            bamlResxWriter.AddResource(resxEnum.Key.ToString(), resxEnum.Value);
+                                            resourceWriter.AddResource(resxEnum.Key.ToString(), resxEnum.Value);
                                         }
                                         catch (Exception ex) {
                                             error = error + "Error! Skip resource item\"" + resxEnum.Key.ToString() + "\" " + Endl.endl + (FDetailErrorMode ? ex.ToString() : "") + Endl.endl;
@@ -211,17 +210,17 @@ namespace BelvoFen {
                             // A .xaml source is compiled to markup and stored as "<name>.baml"
                             // inside the culture's ".g" resource.
                             if (String.Compare(Path.GetExtension(SourceResxFileName), ".xaml", true) == 0) {
-                                MemoryStream MemoryStreamSources = new MemoryStream();
+                                MemoryStream bamlStream = new MemoryStream();
                                 XAMLCompiler xamlCompiler = new XAMLCompiler();
-                                xamlCompiler.Save(Path.Combine(oldpath, SourceResxFileName), MemoryStreamSources, (Path.GetFileNameWithoutExtension(Path.GetFileNameWithoutExtension(FullOutFileName))), Culture);
-                                MemoryStreamSources.Seek(0, SeekOrigin.Begin);
+                                xamlCompiler.Save(Path.Combine(oldpath, SourceResxFileName), bamlStream, Path.GetFileNameWithoutExtension(Path.GetFileNameWithoutExtension(FullOutFileName)), Culture);
+                                bamlStream.Seek(0, SeekOrigin.Begin);
                                 error += xamlCompiler.GetInfo();
                                 string resourceName = (Path.GetFileNameWithoutExtension(Path.GetFileNameWithoutExtension(FullOutFileName)) +
                                     ".g." + Culture + ".resources").ToLower();
 
                                 System.Resources.IResourceWriter bamlResxWriter = gResourceWriter ?? (gResourceWriter = moduleBuilder.DefineResource(resourceName, "", Private ? ResourceAttributes.Private : ResourceAttributes.Public));
 
-                                bamlResxWriter.AddResource(Path.GetFileNameWithoutExtension(Path.GetFileNameWithoutExtension(SourceResxFileName)) + ".baml", MemoryStreamSources);
+                                bamlResxWriter.AddResource(Path.GetFileNameWithoutExtension(Path.GetFileNameWithoutExtension(SourceResxFileName)) + ".baml", bamlStream);
                             }
                         }
                         catch (Exception ex) {

@@ -1,5 +1,4 @@
 using System;
-using BelvoFen;
 using System.IO;
 
 namespace BelvoFen
@@ -12,9 +11,9 @@ namespace BelvoFen
     {
         static void Main(string[] args)
         {
-            BelvoFen TBelvoFen = new BelvoFen();
+            BelvoFen belvoFen = new BelvoFen();
             CommandLine cmd = new CommandLine(args);
-            TBelvoFen.DetailErrorMode = cmd.DetailOut;
+            belvoFen.DetailErrorMode = cmd.DetailOut;
             try
             {
                 // Folder creation errors are printed but do not stop the run.
@@ -28,13 +27,13 @@ namespace BelvoFen
             // Build is the default; only the "e" option selects extraction.
             if(cmd.Extract)
             {
-                TBelvoFen.ExtractResourceFiles(cmd.AssemblyFileName, cmd.WorkingDir);
-                Console.WriteLine(TBelvoFen.GetLastError());
+                belvoFen.ExtractResourceFiles(cmd.AssemblyFileName, cmd.WorkingDir);
+                Console.WriteLine(belvoFen.GetLastError());
             }
             else
             {
-                TBelvoFen.CompileSatelliteAssembly(cmd.AssemblyFileName, cmd.WorkingDir, cmd.DelimitedFilesList, cmd.Culture, cmd.PrivateResources, cmd.PublicKeyFile, cmd.AsmVersion);
-                Console.WriteLine(TBelvoFen.GetLastError());
+                belvoFen.CompileSatelliteAssembly(cmd.AssemblyFileName, cmd.WorkingDir, cmd.DelimitedFilesList, cmd.Culture, cmd.PrivateResources, cmd.PublicKeyFile, cmd.AsmVersion);
+                Console.WriteLine(belvoFen.GetLastError());
             }
         }
 
