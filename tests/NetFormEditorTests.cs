@@ -118,7 +118,7 @@ namespace Tests
             Assert.True(Field<MenuStrip>(mainForm, "menuMain").Visible);
             Assert.Equal(17, Field<Panel>(mainForm, "pnlLog").Height);
 
-            Call(mainForm, "MainForm_LoadResxForm", form, form);
+            Call(mainForm, "LoadResxForm", form, form);
             ResxContainer editor = Field<ResxContainer>(mainForm, "frmEditor");
             ResxContainer viewer = Field<ResxContainer>(mainForm, "frmViewer");
             foreach (ResxContainer view in new[] { editor, viewer })
@@ -155,7 +155,7 @@ namespace Tests
         public void SelectsEditsSavesAndLoadsTheEditAgain()
         {
             MainForm mainForm = Start();
-            Call(mainForm, "MainForm_LoadResxForm", form, form);
+            Call(mainForm, "LoadResxForm", form, form);
             ResxContainer editor = Field<ResxContainer>(mainForm, "frmEditor");
             PropertyWindow properties = Field<PropertyWindow>(mainForm, "frmProperties");
             Control button = Find(editor, "button1");
@@ -175,15 +175,15 @@ namespace Tests
 
             ResourceReader20 reader = new ResourceReader20();
             reader.HandleResxEntities(saved);
-            ResxEntity entity = reader.LstEntites.Single(e => e.Key == "button1");
+            ResxEntity entity = reader.LstEntities.Single(e => e.Key == "button1");
             Assert.Equal("System.Windows.Forms.Button", entity.TypeName);
             Assert.Equal("preserve", entity.LstProperties.Single(p => p.Name == "Text").PropertyType);
             Assert.Equal("System.Drawing.Size, System.Drawing", entity.LstProperties.Single(p => p.Name == "Size").PropertyType);
-            Func<ResourceReader20, string> describe = r => string.Join(";", r.LstEntites.Select(e => e.GetKey() + e.Level + ":" +
+            Func<ResourceReader20, string> describe = r => string.Join(";", r.LstEntities.Select(e => e.GetKey() + e.Level + ":" +
                 string.Join(",", e.LstProperties.Select(p => p.Name + "=" + p.PropertyType + "=" + p.PropertyValue))));
             Assert.Equal(describe(properties.resourceReader20), describe(reader));
 
-            Call(mainForm, "MainForm_LoadResxForm", saved, saved);
+            Call(mainForm, "LoadResxForm", saved, saved);
             editor = Field<ResxContainer>(mainForm, "frmEditor");
             Assert.Equal("Sichern", Find(editor, "button1").Text);
             Assert.Equal(new Size(120, 30), Find(editor, "button1").Size);
@@ -194,7 +194,7 @@ namespace Tests
         public void OptionsRebuildTheFormWithTheNewSubstitute()
         {
             MainForm mainForm = Start();
-            Call(mainForm, "MainForm_LoadResxForm", form, form);
+            Call(mainForm, "LoadResxForm", form, form);
             System.Windows.Forms.Timer answers = Answer(dialog =>
             {
                 VisualEditorOptionsWindow options = dialog as VisualEditorOptionsWindow;
@@ -223,7 +223,7 @@ namespace Tests
         public void ToolsHelpAndLog()
         {
             MainForm mainForm = Start();
-            Call(mainForm, "MainForm_LoadResxForm", form, form);
+            Call(mainForm, "LoadResxForm", form, form);
             string png = Path.Combine(dir, "screen.png");
             Field<SaveFileDialog>(mainForm, "dlgSaveFile").FileName = png;
             string message = null;
@@ -273,11 +273,11 @@ namespace Tests
             MainForm mainForm = Start();
             string bad = Path.Combine(dir, "Form1.resx");
             File.WriteAllText(bad, "<root><data name=\"button1.Text\"></root>");
-            Call(mainForm, "MainForm_LoadResxForm", bad, bad);
+            Call(mainForm, "LoadResxForm", bad, bad);
             Assert.Contains("XmlException", Field<TextBox>(mainForm, "mmoMappingLog").Text);
             Assert.Equal("Translation", Field<ToolStripButton>(mainForm, "btnShowTranslationWindow").Text);
 
-            Call(mainForm, "MainForm_LoadResxForm", form, form);
+            Call(mainForm, "LoadResxForm", form, form);
             Assert.Equal("Speichern", Find(Field<ResxContainer>(mainForm, "frmEditor"), "button1").Text);
         }
 
@@ -286,15 +286,15 @@ namespace Tests
         {
             ResourceReader20 reader = new ResourceReader20();
             reader.HandleResxEntities(form);
-            Assert.Equal(new[] { "label1", "panel1", "button1", "grid1", "toolTip1", "$this" }, reader.LstEntites.Select(e => e.Key));
+            Assert.Equal(new[] { "label1", "panel1", "button1", "grid1", "toolTip1", "$this" }, reader.LstEntities.Select(e => e.Key));
 
-            ResxEntity label = reader.LstEntites[0];
+            ResxEntity label = reader.LstEntities[0];
             Assert.Equal("System.Windows.Forms.Label", label.TypeName);
             Assert.Equal(typeof(Label).Assembly.FullName, label.AssemblyFullPath);
             Assert.Equal("preserve", label.LstProperties.Single(p => p.Name == "Text").PropertyType);
             Assert.Equal("System.Drawing.Point, System.Drawing", label.LstProperties.Single(p => p.Name == "Location").PropertyType.Split(new[] { ", Version" }, StringSplitOptions.None)[0]);
 
-            Assert.Equal(new[] { 0, 1, 0, 0, 0, 2 }, reader.LstEntites.Select(e => e.Level));
+            Assert.Equal(new[] { 0, 1, 0, 0, 0, 2 }, reader.LstEntities.Select(e => e.Level));
             Assert.Equal(2, reader.GetMaxLevel());
         }
 
@@ -411,7 +411,7 @@ namespace Tests
 
             ResourceReader20 translated = new ResourceReader20();
             translated.HandleResxEntities(Path.Combine(dir, "translated.resx"));
-            Assert.Equal("Knopf", translated.LstEntites.Single(e => e.Key == "button1").LstProperties.Single(p => p.Name == "Text").PropertyValue);
+            Assert.Equal("Knopf", translated.LstEntities.Single(e => e.Key == "button1").LstProperties.Single(p => p.Name == "Text").PropertyValue);
             using (ResXResourceReader properties = new ResXResourceReader(Path.Combine(dir, "properties.resx")))
                 Assert.Equal("Knopf", properties.Cast<System.Collections.DictionaryEntry>().Single(e => (string) e.Key == "button1.Text").Value);
         }

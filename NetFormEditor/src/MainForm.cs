@@ -214,7 +214,7 @@ namespace NetFormEditor
 			// 
 			testToolStripMenuItem1.Name = "testToolStripMenuItem1";
 			resources.ApplyResources(testToolStripMenuItem1, "testToolStripMenuItem1");
-			testToolStripMenuItem1.Click += testToolStripMenuItem1_Click_1;
+			testToolStripMenuItem1.Click += testToolStripMenuItem1_Click;
 			// 
 			// mnuTools
 			// 
@@ -232,7 +232,7 @@ namespace NetFormEditor
 			// 
 			OptionsToolStripMenuItem1.Name = "OptionsToolStripMenuItem1";
 			resources.ApplyResources(OptionsToolStripMenuItem1, "OptionsToolStripMenuItem1");
-			OptionsToolStripMenuItem1.Click += testToolStripMenuItem1_Click;
+			OptionsToolStripMenuItem1.Click += OptionsToolStripMenuItem1_Click;
 			// 
 			// takeFormScreenshotToolStripMenuItem
 			// 
@@ -538,7 +538,7 @@ namespace NetFormEditor
 				// Both names come only from the command line, so a standalone start opens with no
 				// resources loaded.
 				if (!string.IsNullOrEmpty(translatedResourceFileName) && !string.IsNullOrEmpty(nativeResourceFileName))
-					MainForm_LoadResxForm(nativeResourceFileName, translatedResourceFileName);
+					LoadResxForm(nativeResourceFileName, translatedResourceFileName);
 			}
 			finally
 			{
@@ -582,7 +582,7 @@ namespace NetFormEditor
 
 
 		/// <summary>
-		/// Erros that we don't know how to handle
+		/// Errors that we don't know how to handle
 		/// </summary>
 		private void ShowInvalidResourceMessage()
 		{
@@ -642,7 +642,7 @@ namespace NetFormEditor
 			}
 		}
 
-		private void MainForm_LoadResxForm(string fileName, string translatedFileName)
+		private void LoadResxForm(string fileName, string translatedFileName)
 		{
 			string formSize = string.Empty;
 
@@ -667,7 +667,7 @@ namespace NetFormEditor
 				BuildContainer(frmViewer, resourceReader, false, out defaultKey, out formSize);
 				BuildContainer(frmEditor, translatedResourceReader, true, out defaultKey, out formSize);
 				ShowEditorWindow();
-				ShowPropertiesWindowAndDepandantControls();
+				ShowPropertiesWindowAndDependentControls();
 				frmProperties.SelectedItem = defaultKey;
 			}
 			catch (Exception e)
@@ -693,7 +693,7 @@ namespace NetFormEditor
 			if (isEditor)
 				controlFactory.OnMapped += ShowMapping;
 
-			int size = resourceReader.LstEntites.Count;
+			int size = resourceReader.LstEntities.Count;
 			container.SuspendLayout();
 
 			// Entities are built from the highest Level down to 0, keeping list order within a
@@ -702,7 +702,7 @@ namespace NetFormEditor
 			{
 				for (int i = 0; i < size; i++)
 				{
-					ResxEntity entity = resourceReader.LstEntites[i];
+					ResxEntity entity = resourceReader.LstEntities[i];
 
 					if (entity.Level != level)
 						continue;
@@ -735,7 +735,7 @@ namespace NetFormEditor
 						try
 						{
 							container.SetFormProperties(entity, controlFactory, ref defaultKey, ref formSize);
-							((IResxControl) container).BaseControl.OnSelected += BaseControl_OnSelected;
+							container.BaseControl.OnSelected += BaseControl_OnSelected;
 						}
 						catch (Exception ex)
 						{
@@ -750,7 +750,7 @@ namespace NetFormEditor
 			container.PerformLayout();
 		}
 
-		private void ShowPropertiesWindowAndDepandantControls()
+		private void ShowPropertiesWindowAndDependentControls()
 		{
 			if (frmProperties.Visible)
 				return;
@@ -821,7 +821,7 @@ namespace NetFormEditor
 				{
 					Cursor = Cursors.WaitCursor;
 					// Standalone loading uses the same file as source and translation.
-					MainForm_LoadResxForm(dlgOpenFile.FileName, dlgOpenFile.FileName);
+					LoadResxForm(dlgOpenFile.FileName, dlgOpenFile.FileName);
 				}
 			}
 			finally
@@ -946,7 +946,7 @@ namespace NetFormEditor
 
 			if (frmProperties.resourceReader20 != null)
 			{
-				foreach (ResxEntity entity in frmProperties.resourceReader20.LstEntites)
+				foreach (ResxEntity entity in frmProperties.resourceReader20.LstEntities)
 				{
 					foreach (ResxProperty property in entity.LstProperties)
 					{
@@ -970,8 +970,7 @@ namespace NetFormEditor
 					//Store type as property.
 					XmlNode typeResourceNode = xmlDocument.CreateElement("data");
 					XmlHelper.CreateAttribute(typeResourceNode, "name", entity.Key + ".type");
-					string typeAtributeName = "xml:space";
-					XmlHelper.CreateAttribute(typeResourceNode, typeAtributeName, "preserve");
+					XmlHelper.CreateAttribute(typeResourceNode, "xml:space", "preserve");
 					XmlNode typeResourceValueNode = xmlDocument.CreateElement("value");
 					typeResourceValueNode.InnerText = entity.TypeName + ", " + entity.AssemblyFullPath;
 					typeResourceNode.AppendChild(typeResourceValueNode);
@@ -995,7 +994,7 @@ namespace NetFormEditor
 		{
 		}
 
-		private void testToolStripMenuItem1_Click(object sender, EventArgs e)
+		private void OptionsToolStripMenuItem1_Click(object sender, EventArgs e)
 		{
 			ShowOptionsDialog();
 		}
@@ -1013,7 +1012,7 @@ namespace NetFormEditor
 
 					// Embedded, the translation comes from its own file, as at the start.
 					if (MessageBox.Show(this, question, caption, MessageBoxButtons.YesNo) == DialogResult.Yes)
-						MainForm_LoadResxForm(loadedResourceFileName, standAlone ? loadedResourceFileName : translatedResourceFileName);
+						LoadResxForm(loadedResourceFileName, standAlone ? loadedResourceFileName : translatedResourceFileName);
 				}
 		}
 
@@ -1155,7 +1154,7 @@ namespace NetFormEditor
 
 
 		/// <summary>
-		/// This method HIDES from the task bar so that the form can be accessed through the ALT+TAB keys.
+		/// Hides the form from the task bar and from the ALT+TAB keys.
 		/// </summary>
 		private void HideFromAltTab()
 		{
@@ -1163,7 +1162,7 @@ namespace NetFormEditor
 				return;
 
 			// Only in embedded mode; runs on every activation.
-			Win32ApiInteraction.HideFromAlTab(Handle);
+			Win32ApiInteraction.HideFromAltTab(Handle);
 		}
 
 		private void onlineHelpToolStripMenuItem_Click(object sender, EventArgs e)
@@ -1219,7 +1218,7 @@ namespace NetFormEditor
 			}
 		}
 
-		private void testToolStripMenuItem1_Click_1(object sender, EventArgs e)
+		private void testToolStripMenuItem1_Click(object sender, EventArgs e)
 		{
 		}
 

@@ -109,7 +109,7 @@ namespace NetFormEditor
 
 			Control control = (Control) grdProperties.SelectedObject;
 			PropertyDescriptor descriptor = item.PropertyDescriptor;
-			ResxEntity entity = resourceReader20.LstEntites.Find(x => x.Key == control.Name);
+			ResxEntity entity = resourceReader20.LstEntities.Find(x => x.Key == control.Name);
 			ResxProperty property = entity.LstProperties.Find(p => p.Name == descriptor.Name);
 			if (property == null)
 			{

@@ -45,7 +45,7 @@ namespace NetFormEditor
 		/// <summary>
 		/// Makes the window a tool window, which the task bar and ALT+TAB leave out.
 		/// </summary>
-		public static void HideFromAlTab(IntPtr handle)
+		public static void HideFromAltTab(IntPtr handle)
 		{
 			SetWindowLong(handle, GWL_EXSTYLE, GetWindowLong(handle, GWL_EXSTYLE) | WS_EX_TOOLWINDOW);
 		}

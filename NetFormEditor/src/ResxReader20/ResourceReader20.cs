@@ -10,11 +10,11 @@ namespace ResxReader20
 	/// </summary>
 	public class ResourceReader20
 	{
-		private readonly List<ResxEntity> lstEntites = new List<ResxEntity>();
+		private readonly List<ResxEntity> lstEntities = new List<ResxEntity>();
 
-		public List<ResxEntity> LstEntites
+		public List<ResxEntity> LstEntities
 		{
-			get { return lstEntites; }
+			get { return lstEntities; }
 		}
 
 		public void HandleResxEntities(string fileName)
@@ -36,12 +36,12 @@ namespace ResxReader20
 
 				string key = name.Substring(0, dot);
 				string member = name.Substring(dot + 1);
-				ResxEntity entity = lstEntites.Find(e => e.Key == key);
+				ResxEntity entity = lstEntities.Find(e => e.Key == key);
 				if (entity == null)
 				{
 					entity = new ResxEntity();
 					entity.Key = key;
-					lstEntites.Add(entity);
+					lstEntities.Add(entity);
 				}
 
 				XmlNode valueNode = dataNode.SelectSingleNode("value");
@@ -71,7 +71,7 @@ namespace ResxReader20
 		public int GetMaxLevel()
 		{
 			int maxLevel = 0;
-			foreach (ResxEntity entity in lstEntites)
+			foreach (ResxEntity entity in lstEntities)
 				maxLevel = Math.Max(maxLevel, entity.Level);
 
 			return maxLevel;
@@ -81,13 +81,13 @@ namespace ResxReader20
 		{
 			// Each entity lifts every ancestor to at least its distance from it; the walk is
 			// bounded by the entity count, so a parent loop cannot hang it.
-			foreach (ResxEntity entity in lstEntites)
+			foreach (ResxEntity entity in lstEntities)
 			{
 				ResxEntity parent = entity;
-				for (int distance = 1; distance <= lstEntites.Count; distance++)
+				for (int distance = 1; distance <= lstEntities.Count; distance++)
 				{
 					ResxProperty parentProperty = parent.LstProperties.Find(p => p.Name == "Parent");
-					parent = parentProperty == null ? null : lstEntites.Find(e => e.Key == parentProperty.PropertyValue);
+					parent = parentProperty == null ? null : lstEntities.Find(e => e.Key == parentProperty.PropertyValue);
 					if (parent == null)
 						break;
 
